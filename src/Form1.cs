@@ -17,7 +17,7 @@ namespace WindowsApplication1
 		private System.ComponentModel.IContainer components;
 		private System.Windows.Forms.ListBox list1;
 		private System.Windows.Forms.Button btnSave;
-		private System.Windows.Forms.Button btlLoad;
+		private System.Windows.Forms.Button btnLoad;
 		private System.Windows.Forms.Button btnInit;
 		private System.Windows.Forms.PropertyGrid pg1;
 		private System.Windows.Forms.Button SaveControlsSettings;
@@ -68,7 +68,7 @@ namespace WindowsApplication1
 			System.Resources.ResourceManager resources = new System.Resources.ResourceManager(typeof(Form1));
 			this.btnSave = new System.Windows.Forms.Button();
 			this.list1 = new System.Windows.Forms.ListBox();
-			this.btlLoad = new System.Windows.Forms.Button();
+			this.btnLoad = new System.Windows.Forms.Button();
 			this.btnInit = new System.Windows.Forms.Button();
 			this.pg1 = new System.Windows.Forms.PropertyGrid();
 			this.SaveControlsSettings = new System.Windows.Forms.Button();
@@ -109,14 +109,14 @@ namespace WindowsApplication1
 			this.list1.Size = new System.Drawing.Size(104, 82);
 			this.list1.TabIndex = 1;
 			// 
-			// btlLoad
+			// btnLoad
 			// 
-			this.btlLoad.Location = new System.Drawing.Point(8, 256);
-			this.btlLoad.Name = "btlLoad";
-			this.btlLoad.Size = new System.Drawing.Size(144, 24);
-			this.btlLoad.TabIndex = 2;
-			this.btlLoad.Text = "LoadSampleSettings";
-			this.btlLoad.Click += new System.EventHandler(this.Load_Click);
+			this.btnLoad.Location = new System.Drawing.Point(8, 256);
+			this.btnLoad.Name = "btnLoad";
+			this.btnLoad.Size = new System.Drawing.Size(144, 24);
+			this.btnLoad.TabIndex = 2;
+			this.btnLoad.Text = "LoadSampleSettings";
+			this.btnLoad.Click += new System.EventHandler(this.Load_Click);
 			// 
 			// btnInit
 			// 
@@ -265,7 +265,7 @@ namespace WindowsApplication1
 																		  this.SaveControlsSettings,
 																		  this.pg1,
 																		  this.btnInit,
-																		  this.btlLoad,
+																		  this.btnLoad,
 																		  this.list1,
 																		  this.btnSave});
 			this.Menu = this.mainMenu1;

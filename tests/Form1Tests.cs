@@ -191,7 +191,7 @@ namespace WindowsApplication1.Tests
 		public void LoadSampleSettingsChangesTheControls()
 		{
 			File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "test.xml"), "test.xml");
-			Click("btlLoad");
+			Click("btnLoad");
 			ListBox list = (ListBox)Find("list1");
 			TreeView tree = (TreeView)Find("treeView1");
 			Assert.Equal(new object[] { "one", "two", "three" }, new ArrayList(list.Items).ToArray());
@@ -207,7 +207,7 @@ namespace WindowsApplication1.Tests
 		[Fact]
 		public void MissingOrBrokenFileIsReported()
 		{
-			Click("btlLoad");
+			Click("btnLoad");
 			Assert.Contains("test.xml", Find("status").Text);
 
 			AppSettings settings = new AppSettings("MySettings");
