@@ -375,7 +375,7 @@ namespace WindowsApplication1
 			// Sections["Controls"]["SubSettings2"]["D3"] reaches into it below.
 			MyIni.SetVal("Controls", "SubSettings2", iSubset);
 
-			bool santa = (bool) MyIni.Sections["Controls"]["SubSettings2"]["D3"];
+			bool d3 = (bool) MyIni.Sections["Controls"]["SubSettings2"]["D3"];
 
 			// Hides the Controls section from the property grid while keeping it in the saved
 			// data.
